@@ -234,14 +234,10 @@ namespace UnityEngine
     {
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
             this.width = width;
             this.height = height;
         }
 
-        public float x { get; }
-        public float y { get; }
         public float width { get; }
         public float height { get; }
     }
@@ -409,7 +405,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public static Texture2D whiteTexture { get; } = new Texture2D(4, 4, TextureFormat.RGBA32, false) { name = "UnityWhite" };
+        public static Texture2D whiteTexture { get; } = new Texture2D(4, 4, TextureFormat.RGBA32, false);
 
         // Reads only the size from the PNG header: nothing is drawn here.
         public bool LoadImage(byte[] data)
@@ -494,7 +490,6 @@ namespace UnityEngine.Rendering
 {
     public enum IndexFormat
     {
-        UInt16,
         UInt32,
     }
 
