@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -38,7 +37,7 @@ namespace PlantIt
             }
         }
 
-        private static Vector3 Vector(BinaryReader reader) =>
+        private static Vector3 ReadVector(BinaryReader reader) =>
             new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 
         private static void Load()
@@ -61,7 +60,7 @@ namespace PlantIt
                 for (int i = 0; i < boneCount; i++)
                 {
                     parents[i] = reader.ReadInt32();
-                    bindPositions[i] = Vector(reader);
+                    bindPositions[i] = ReadVector(reader);
                     binds[i] = Matrix4x4.Translate(-bindPositions[i]);
                 }
 
@@ -86,8 +85,8 @@ namespace PlantIt
                     int start = vertices.Count;
                     for (int v = 0; v < vertexCount; v++)
                     {
-                        vertices.Add(Vector(reader));
-                        normals.Add(Vector(reader));
+                        vertices.Add(ReadVector(reader));
+                        normals.Add(ReadVector(reader));
                         int first = reader.ReadInt32();
                         int second = reader.ReadInt32();
                         float weight = reader.ReadSingle();
