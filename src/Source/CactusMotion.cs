@@ -88,10 +88,10 @@ namespace PlantIt
                 return;
             }
             amount = CactusMotion.Blend(amount, near, Time.deltaTime);
-            double time = (ZNet.instance ? ZNet.instance.GetTimeSeconds() : Time.time) * (Math.PI * 1.25);
+            double phase = (ZNet.instance ? ZNet.instance.GetTimeSeconds() : Time.time) * (Math.PI * 1.25);
             for (int i = 1; i < bones.Length; i++)
             {
-                bones[i].localRotation = Quaternion.Euler(0f, 0f, CactusMotion.Angle(i, time, amount));
+                bones[i].localRotation = Quaternion.Euler(0f, 0f, CactusMotion.Angle(i, phase, amount));
             }
         }
 
