@@ -123,7 +123,7 @@ namespace PlantIt
                 return;
             }
             Load();
-            // Keep the mesh and every Unity object it bones to together.
+            // Keep the mesh and the bones it is skinned to together under one holder.
             GameObject holder = new GameObject("PlantIt cactus model");
             holder.transform.SetParent(prefab.transform, false);
             Transform[] bones = new Transform[parents.Length];
